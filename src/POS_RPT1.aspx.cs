@@ -99,6 +99,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
         DataView dvRPT2TIME = new DataView();
         dvRPT2TIME = (DataView)SqlDataSource2.Select(DataSourceSelectArguments.Empty);
         GetTimeRptDate(deBEGDT.Text, deENDDT.Text, cbKIND.Text, cbSORT.Text, COMNO, dvRPT2TIME);        
+        PerformShowLabelsAction();
     }
 
     public void PerformShowLabelsAction()
@@ -316,7 +317,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 //產生餅圖
                 decimal iSP1 = 0;
                 decimal iSP2 = 0;
-                iSP1 = Math.Round((decimal)iTopSum / (decimal)(i_AMOUNT2 + iTopSum), 2) * 100;
+                iSP1 = Math.Round((decimal)iTopSum / (decimal)i_AMOUNT2, 2) * 100;
                 iSP2 = 100 - iSP1;
 
                 SqlDataSource5.SelectParameters.Clear();
@@ -453,7 +454,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 //產生餅圖
                 decimal iSP1 = 0;
                 decimal iSP2 = 0;
-                iSP1 = Math.Round((decimal)i_AMOUNT2 / (decimal)(i_QTY2 + i_AMOUNT2), 2) * 100;
+                iSP1 = Math.Round((decimal)i_AMOUNT2 / (decimal)i_QTY2, 2) * 100;
                 iSP2 = 100 - iSP1;
 
                 SqlDataSource5.SelectParameters.Clear();
@@ -488,7 +489,26 @@ public partial class CHART_RPT1 : System.Web.UI.Page
 
     public void ClearTimeRptDate()
     {
+        WebChartControl1.Series.Clear();
+        WebChartControl2.Series.Clear();
+    }
 
+    public Series DrawChart(DevExpress.XtraCharts.Web.WebChartControl control, string seriesName, ViewType viewType, DataTable dt, string argumentField, string valueField)
+    {
+        Series series = new Series(seriesName, viewType);
+        foreach (DataRow dr in dt.Rows)
+        {
+            series.Points.Add(new SeriesPoint(dr[argumentField].ToString(), Convert.ToDouble(dr[valueField])));
+        }
+        control.Series.Add(series);
+        return series;
+    }
+
+    public Series DrawChart2Circle(DevExpress.XtraCharts.Web.WebChartControl control, string seriesName, ViewType viewType, DataTable dt, string argumentField, string valueField)
+    {
+        Series series = DrawChart(control, seriesName, viewType, dt, argumentField, valueField);
+        ((LineSeriesView)series.View).LineMarkerOptions.Kind = MarkerKind.Circle;
+        return series;
     }
     #endregion ITEM 函数        
 
@@ -552,11 +572,11 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 SqlDataSource4.SelectParameters.Clear();
                 if (isHQ)
                 {
-                    SqlDataSource4.SelectCommand = "select ecr_floor from (select (NO_STORE+'; '+NM_STORE)'ecr_floor' ,m.IDX from dbo.POS_storedat m union all select '99; 全部門市' as ecr_floor ,(998)IDX union all select '98; 全部門市依門市' as ecr_floor ,(999)IDX)tt order by IDX";
+                    SqlDataSource4.SelectCommand = "select ecr_floor from (select CONCAT(NO_STORE,'; ',NM_STORE)'ecr_floor' ,m.IDX from dbo.POS_storedat m union all select '99; 全部門市' as ecr_floor ,(998)IDX union all select '98; 全部門市依門市' as ecr_floor ,(999)IDX)tt order by IDX";
                 }
                 else
                 {
-                    SqlDataSource4.SelectCommand = "select (NO_STORE+'; '+NM_STORE)'ecr_floor' from dbo.POS_storedat where NO_STORE=@NO_STORE";
+                    SqlDataSource4.SelectCommand = "select CONCAT(NO_STORE,'; ',NM_STORE)'ecr_floor' from dbo.POS_storedat where NO_STORE=@NO_STORE";
                     SqlDataSource4.SelectParameters.Add("NO_STORE", myNO_STORE);
                 }                
                 DataView odv1 = new DataView();
