@@ -35,10 +35,16 @@
             union all
             select s.NO_STORE, s.NM_STORE, '', cast(sum(d.QTY) as signed), cast(sum(d.AMOUNT) as signed)
                 from dbo.POS_saledat d join dbo.POS_storedat s on s.NO_STORE = d.NO_STORE
-                where d.SALEDT between @BEGDT and @ENDDT and @STORE_NO = '98' group by s.NO_STORE, s.NM_STORE) t" />
-    <asp:SqlDataSource ID="SqlDataSource4" runat="server" ConnectionString="<%$ ConnectionStrings:POS %>" ProviderName="MySqlConnector" />
+                where d.SALEDT between @BEGDT and @ENDDT and @STORE_NO = '98' group by s.NO_STORE, s.NM_STORE) t">
+        <SelectParameters><asp:Parameter Name="BEGDT" /><asp:Parameter Name="ENDDT" /><asp:Parameter Name="STORE_NO" /></SelectParameters>
+    </asp:SqlDataSource>
+    <asp:SqlDataSource ID="SqlDataSource4" runat="server" ConnectionString="<%$ ConnectionStrings:POS %>" ProviderName="MySqlConnector">
+        <SelectParameters><asp:Parameter Name="NO_STORE" /></SelectParameters>
+    </asp:SqlDataSource>
     <asp:SqlDataSource ID="SqlDataSource5" runat="server" ConnectionString="<%$ ConnectionStrings:POS %>" ProviderName="MySqlConnector"
-        SelectCommand="select @P3 f_memo, cast(@P1 as signed) AMOUNT union all select '其他', cast(@P2 as signed)" />
+        SelectCommand="select @P3 f_memo, cast(@P1 as signed) AMOUNT union all select '其他', cast(@P2 as signed)">
+        <SelectParameters><asp:Parameter Name="P1" /><asp:Parameter Name="P2" /><asp:Parameter Name="P3" /></SelectParameters>
+    </asp:SqlDataSource>
     <asp:EntityDataSource ID="edsPOS_storedat" runat="server" ConnectionString="<%$ ConnectionStrings:POS %>" ProviderName="MySqlConnector" EntitySetName="POS_storedat" />
 </form>
 </body>

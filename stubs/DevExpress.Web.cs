@@ -1,7 +1,6 @@
 // Stand-in for the DevExpress ASP.NET editors (DevExpress.Web.ASPxEditors, DevExpress.Utils), which no registry serves:
 // each editor is the Web Forms control it looks like, with the few DevExpress members that the report page calls.
 using System;
-using System.Collections.Specialized;
 using System.Globalization;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -36,12 +35,9 @@ namespace DevExpress.Web.ASPxEditors
         {
             if (!ClientVisible)
                 writer.AddStyleAttribute(HtmlTextWriterStyle.Display, "none");
+            if (ReadOnly)
+                writer.AddAttribute(HtmlTextWriterAttribute.Disabled, "disabled");
             base.AddAttributesToRender(writer);
-        }
-
-        protected override bool LoadPostData(string postDataKey, NameValueCollection postCollection)
-        {
-            return !ReadOnly && base.LoadPostData(postDataKey, postCollection);
         }
     }
 
