@@ -31,7 +31,7 @@ http {
 }
 CONF
 pkill -f fastcgi-mono-server4 || true
-[ -f log/nginx.pid ] && nginx -c "$root/log/nginx.conf" -s stop 2>/dev/null || true
+pkill -f "nginx -c .*/log/nginx.conf" || true
 sleep 1
 setsid fastcgi-mono-server4 --applications=/:"$root/src" --socket=tcp:127.0.0.1:9000 >log/mono.log 2>&1 </dev/null &
 nginx -c "$root/log/nginx.conf" </dev/null >>log/nginx.log 2>&1

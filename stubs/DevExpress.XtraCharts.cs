@@ -147,7 +147,7 @@ namespace DevExpress.XtraCharts.Web
                 return;
             writer.Write("<div style=\"color:{0};font:{1}{2}pt {3};text-align:{4}\">{5}</div>",
                 ColorTranslator.ToHtml(title.TextColor), title.Font.Bold ? "bold " : "", title.Font.SizeInPoints,
-                title.Font.FontFamily.Name, title.Alignment, HttpUtility.HtmlEncode(title.Text));
+                title.Font.FontFamily.Name, new[] { "left", "center", "right" }[(int)title.Alignment], HttpUtility.HtmlEncode(title.Text));
         }
 
         protected override void RenderContents(HtmlTextWriter writer)
