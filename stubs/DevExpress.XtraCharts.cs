@@ -13,7 +13,7 @@ namespace DevExpress.XtraCharts
 {
     public enum ViewType { Bar, Line, Doughnut }
 
-    public enum ChartTitleDockStyle { Top, Bottom }
+    public enum ChartTitleDockStyle { Top }
 
     public enum MarkerKind { Square, Circle }
 
