@@ -89,9 +89,9 @@ namespace DevExpress.XtraCharts
     [Serializable]
     public class SeriesPoint
     {
-        public SeriesPoint(object argument, params double[] values) { Argument = Convert.ToString(argument); Values = values; }
+        public SeriesPoint(object argument, double value) { Argument = Convert.ToString(argument); Value = value; }
         public string Argument { get; private set; }
-        public double[] Values { get; private set; }
+        public double Value { get; private set; }
     }
 
     [Serializable]
@@ -161,14 +161,14 @@ namespace DevExpress.XtraCharts.Web
             {
                 LineSeriesView line = series.View as LineSeriesView;
                 bool circle = line != null && line.LineMarkerOptions.Kind == MarkerKind.Circle;
-                double max = series.Points.Select(p => p.Values[0]).DefaultIfEmpty(0).Max();
+                double max = series.Points.Select(p => p.Value).DefaultIfEmpty(0).Max();
                 writer.Write("<table><caption>{0}</caption>", HttpUtility.HtmlEncode(series.Name));
                 foreach (SeriesPoint point in series.Points)
                 {
                     writer.Write("<tr><td>{0}</td><td style=\"width:300px\"><div style=\"width:{1}px;height:12px;{2}\">{3}</div></td><td>{4}</td></tr>",
-                        HttpUtility.HtmlEncode(point.Argument), max > 0 ? (int)(point.Values[0] * 300 / max) : 0,
+                        HttpUtility.HtmlEncode(point.Argument), max > 0 ? (int)(point.Value * 300 / max) : 0,
                         circle ? "text-align:right" : "background:#4f81bd", circle ? "●" : "",
-                        series.LabelsVisibility == DefaultBoolean.True ? point.Values[0].ToString() : "");
+                        series.LabelsVisibility == DefaultBoolean.True ? point.Value.ToString() : "");
                 }
                 writer.Write("</table>");
             }
