@@ -111,13 +111,13 @@ public partial class CHART_RPT1 : System.Web.UI.Page
         WebChartControl1.CrosshairEnabled = cbShowLabels.Checked ? DefaultBoolean.False : DefaultBoolean.True;
     }
 
-    public void SetChartTitle(DevExpress.XtraCharts.Web.WebChartControl control, bool isVisible, string text, bool isWordWrop, int maxLineCount, StringAlignment alignment,
+    public void SetChartTitle(DevExpress.XtraCharts.Web.WebChartControl control, bool isVisible, string text, bool isWordWrap, int maxLineCount, StringAlignment alignment,
     ChartTitleDockStyle dock, bool isAntialiasing, Font font, Color textColor, int indent)
     {
         ChartTitle title = new ChartTitle();
         title.Visible = isVisible;
         title.Text = text;
-        title.WordWrap = isWordWrop;
+        title.WordWrap = isWordWrap;
         title.MaxLineCount = maxLineCount;
         title.Alignment = alignment;
         title.Dock = dock;
@@ -128,7 +128,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
         control.Titles.Add(title);
     }
 
-    public void SetAxisX(DevExpress.XtraCharts.Web.WebChartControl control, bool isVisible, StringAlignment aligment, string text, Color color, bool isAntialiasing, Font font)
+    public void SetAxisX(DevExpress.XtraCharts.Web.WebChartControl control, bool isVisible, StringAlignment alignment, string text, Color color, bool isAntialiasing, Font font)
     {
         XYDiagram diagram = (XYDiagram)control.Diagram;
         diagram.AxisX.Title.Visible = isVisible;
@@ -139,18 +139,18 @@ public partial class CHART_RPT1 : System.Web.UI.Page
         diagram.AxisX.Title.Font = font;
     }
 
-    public void SetAxisY(DevExpress.XtraCharts.Web.WebChartControl control, bool isVisible, StringAlignment aligment, string text, Color color, bool isAntialiasing, Font font)
+    public void SetAxisY(DevExpress.XtraCharts.Web.WebChartControl control, bool isVisible, StringAlignment alignment, string text, Color color, bool isAntialiasing, Font font)
     {
         XYDiagram diagram = (XYDiagram)control.Diagram;
         diagram.AxisY.Title.Visible = isVisible;
-        diagram.AxisY.Title.Alignment = aligment;
+        diagram.AxisY.Title.Alignment = alignment;
         diagram.AxisY.Title.Text = text;
         diagram.AxisY.Title.TextColor = color;
         diagram.AxisY.Title.Antialiasing = isAntialiasing;
         diagram.AxisY.Title.Font = font;
     }
 
-    public void SetAxisY2(DevExpress.XtraCharts.Web.WebChartControl control, string seriesName, Series series, bool isVisible, StringAlignment aligment, string text, Color color, bool isAntialiasing, Font font)
+    public void SetAxisY2(DevExpress.XtraCharts.Web.WebChartControl control, string seriesName, Series series, bool isVisible, StringAlignment alignment, string text, Color color, bool isAntialiasing, Font font)
     {
         XYDiagram diagram = (XYDiagram)control.Diagram;
         diagram.SecondaryAxesY.Clear();
@@ -159,7 +159,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
         LineSeriesView myView2 = (LineSeriesView)series.View;
         myView2.AxisY = myAxisY2;
         myAxisY2.Title.Visible = isVisible;
-        myAxisY2.Title.Alignment = aligment;
+        myAxisY2.Title.Alignment = alignment;
         myAxisY2.Title.Text = text;
         myAxisY2.Title.TextColor = color;
         myAxisY2.Title.Antialiasing = isAntialiasing;
@@ -584,10 +584,10 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 //設定combobox的顯示值
                 if (odv1.Count > 0)
                 {                    
-                    DataTable odation1 = odv1.ToTable();                    
-                    foreach (DataRow dr in odation1.Rows)
+                    DataTable odt1 = odv1.ToTable();                    
+                    foreach (DataRow dr in odt1.Rows)
                     {
-                        foreach (DataColumn dc in odation1.Columns)
+                        foreach (DataColumn dc in odt1.Columns)
                         {                           
                             pCombo4.Items.Add(dr[dc].ToString());
                         }
