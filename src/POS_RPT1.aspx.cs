@@ -213,7 +213,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 int i_AMOUNT2 = 0;
                 int iTopSum = 0;
                 int i_AMOUNTS2 = 0;
-                int iTopAmount2 = 0;
+                int iTopAmounts2 = 0;
                 DataView dv1 = dvRPT2TIME;
                 dv1.RowFilter = " comcode='" + COMNO + "'";
                 DataTable dtok = dv1.ToTable();
@@ -225,9 +225,9 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                         if (dc.ColumnName == "AMOUNTS")
                         {
                             i_AMOUNTS2 = int.Parse(dr[dc].ToString());
-                            if (i_AMOUNTS2 > iTopAmount2)
+                            if (i_AMOUNTS2 > iTopAmounts2)
                             {
-                                iTopAmount2 = i_AMOUNTS2;
+                                iTopAmounts2 = i_AMOUNTS2;
                             }
                         }
                         if (dc.ColumnName == "AMOUNT")
@@ -244,9 +244,9 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 if (SORT == "前10")
                 {
                     subTitle = "金額前10占比";
-                    if (iTopAmount2 >= 10)
+                    if (iTopAmounts2 >= 10)
                     {
-                        dv2.RowFilter = string.Format("AMOUNTS>={0} and AMOUNTS<={1}", iTopAmount2 - 10 + 1, iTopAmount2);
+                        dv2.RowFilter = string.Format("AMOUNTS>={0} and AMOUNTS<={1}", iTopAmounts2 - 10 + 1, iTopAmounts2);
                         dv2.Sort = "AMOUNTS DESC";
                     }
                     else
@@ -257,9 +257,9 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 else if (SORT == "前20")
                 {
                     subTitle = "金額前20占比";
-                    if (iTopAmount2 >= 20)
+                    if (iTopAmounts2 >= 20)
                     {
-                        dv2.RowFilter = string.Format("AMOUNTS>={0} and AMOUNTS<={1}", iTopAmount2 - 20 + 1, iTopAmount2);
+                        dv2.RowFilter = string.Format("AMOUNTS>={0} and AMOUNTS<={1}", iTopAmounts2 - 20 + 1, iTopAmounts2);
                         dv2.Sort = "AMOUNTS DESC";
                     }
                     else
@@ -270,7 +270,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 else if (SORT == "最後10")
                 {
                     subTitle = "金額最後10占比";
-                    if (iTopAmount2 >= 10)
+                    if (iTopAmounts2 >= 10)
                     {
                         dv2.RowFilter = string.Format("AMOUNTS>={0} and AMOUNTS<={1}", 1, 10);
                         dv2.Sort = "AMOUNTS";                        
@@ -349,8 +349,8 @@ public partial class CHART_RPT1 : System.Web.UI.Page
             {
                 #region 取得 數量最大排名
                 int i_QTY2 = 0;
-                int i_AMOUNT2 = 0;
-                int iTopAmount2 = 0;
+                int iTopSum = 0;
+                int iTopQtys2 = 0;
                 DataView dv1 = dvRPT2TIME;
                 dv1.RowFilter = " comcode='" + COMNO + "'";
                 DataTable dtok = dv1.ToTable();
@@ -362,9 +362,9 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                         if (dc.ColumnName == "QTYS")
                         {
                             i_QTYS = int.Parse(dr[dc].ToString());
-                            if (i_QTYS > iTopAmount2)
+                            if (i_QTYS > iTopQtys2)
                             {
-                                iTopAmount2 = i_QTYS;
+                                iTopQtys2 = i_QTYS;
                             }
                         }
                         if (dc.ColumnName == "QTY")
@@ -381,9 +381,9 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 if (SORT == "前10")
                 {
                     subTitle = "數量前10占比";
-                    if (iTopAmount2 >= 10)
+                    if (iTopQtys2 >= 10)
                     {
-                        dv2.RowFilter = string.Format("QTYS>={0} and QTYS<={1}", iTopAmount2 - 10 + 1, iTopAmount2);
+                        dv2.RowFilter = string.Format("QTYS>={0} and QTYS<={1}", iTopQtys2 - 10 + 1, iTopQtys2);
                         dv2.Sort = "QTYS DESC";
                     }
                     else
@@ -394,9 +394,9 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 else if (SORT == "前20")
                 {
                     subTitle = "數量前20占比";
-                    if (iTopAmount2 >= 20)
+                    if (iTopQtys2 >= 20)
                     {
-                        dv2.RowFilter = string.Format("QTYS>={0} and QTYS<={1}", iTopAmount2 - 20 + 1, iTopAmount2);
+                        dv2.RowFilter = string.Format("QTYS>={0} and QTYS<={1}", iTopQtys2 - 20 + 1, iTopQtys2);
                         dv2.Sort = "QTYS DESC";
                     }
                     else
@@ -407,7 +407,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 else if (SORT == "最後10")
                 {
                     subTitle = "數量最後10占比";
-                    if (iTopAmount2 >= 10)
+                    if (iTopQtys2 >= 10)
                     {
                         dv2.RowFilter = string.Format("QTYS>={0} and QTYS<={1}", 1, 10);
                         dv2.Sort = "QTYS";
@@ -435,7 +435,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                     {
                         if (dc.ColumnName == "QTY")
                         {
-                            i_AMOUNT2 += int.Parse(dr[dc].ToString());
+                            iTopSum += int.Parse(dr[dc].ToString());
                         }
                     }
                 }
@@ -454,7 +454,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 //產生餅圖
                 decimal iSP1 = 0;
                 decimal iSP2 = 0;
-                iSP1 = Math.Round((decimal)i_AMOUNT2 / (decimal)i_QTY2, 2) * 100;
+                iSP1 = Math.Round((decimal)iTopSum / (decimal)i_QTY2, 2) * 100;
                 iSP2 = 100 - iSP1;
 
                 SqlDataSource5.SelectParameters.Clear();
