@@ -96,8 +96,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
         SqlDataSource2.SelectParameters.Add("STORE_NO", COMNO);
         SqlDataSource2.Select(DataSourceSelectArguments.Empty);
 
-        DataView dvRPT2TIME = new DataView();
-        dvRPT2TIME = (DataView)SqlDataSource2.Select(DataSourceSelectArguments.Empty);
+        DataView dvRPT2TIME = (DataView)SqlDataSource2.Select(DataSourceSelectArguments.Empty);
         GetTimeRptDate(deBEGDT.Text, deENDDT.Text, cbKIND.Text, cbSORT.Text, COMNO, dvRPT2TIME);        
         PerformShowLabelsAction();
     }
@@ -238,8 +237,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 }
                 #endregion
 
-                DataView dv2 = new DataView();
-                dv2 = dvRPT2TIME;
+                DataView dv2 = dvRPT2TIME;
                 string subTitle = "金額排行占比";
                 if (SORT == "前10")
                 {
@@ -317,15 +315,14 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 //產生餅圖
                 decimal iSP1 = 0;
                 decimal iSP2 = 0;
-                iSP1 = Math.Round((decimal)iTopSum / (decimal)i_AMOUNT2, 2) * 100;
+                iSP1 = Math.Round((decimal)iTopSum / i_AMOUNT2, 2) * 100;
                 iSP2 = 100 - iSP1;
 
                 SqlDataSource5.SelectParameters.Clear();
                 SqlDataSource5.SelectParameters.Add("P1", Convert.ToInt32(iSP1).ToString());
                 SqlDataSource5.SelectParameters.Add("P2", Convert.ToInt32(iSP2).ToString());
                 SqlDataSource5.SelectParameters.Add("P3", subTitle);
-                DataView dvTime = new DataView();
-                dvTime = (DataView)SqlDataSource5.Select(DataSourceSelectArguments.Empty);
+                DataView dvTime = (DataView)SqlDataSource5.Select(DataSourceSelectArguments.Empty);
 
                 if (dvTime.Count > 0)
                 {
@@ -375,8 +372,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 }
                 #endregion
 
-                DataView dv2 = new DataView();
-                dv2 = dvRPT2TIME;
+                DataView dv2 = dvRPT2TIME;
                 string subTitle = "數量排行占比";
                 if (SORT == "前10")
                 {
@@ -454,15 +450,14 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                 //產生餅圖
                 decimal iSP1 = 0;
                 decimal iSP2 = 0;
-                iSP1 = Math.Round((decimal)iTopSum / (decimal)i_QTY2, 2) * 100;
+                iSP1 = Math.Round((decimal)iTopSum / i_QTY2, 2) * 100;
                 iSP2 = 100 - iSP1;
 
                 SqlDataSource5.SelectParameters.Clear();
                 SqlDataSource5.SelectParameters.Add("P1", Convert.ToInt32(iSP1).ToString());
                 SqlDataSource5.SelectParameters.Add("P2", Convert.ToInt32(iSP2).ToString());
                 SqlDataSource5.SelectParameters.Add("P3", subTitle);
-                DataView dvTime = new DataView();
-                dvTime = (DataView)SqlDataSource5.Select(DataSourceSelectArguments.Empty);
+                DataView dvTime = (DataView)SqlDataSource5.Select(DataSourceSelectArguments.Empty);
 
                 if (dvTime.Count > 0)
                 {
@@ -579,8 +574,7 @@ public partial class CHART_RPT1 : System.Web.UI.Page
                     SqlDataSource4.SelectCommand = "select CONCAT(NO_STORE,'; ',NM_STORE)'ecr_floor' from dbo.POS_storedat where NO_STORE=@NO_STORE";
                     SqlDataSource4.SelectParameters.Add("NO_STORE", myNO_STORE);
                 }                
-                DataView odv1 = new DataView();
-                odv1 = (DataView)SqlDataSource4.Select(DataSourceSelectArguments.Empty);
+                DataView odv1 = (DataView)SqlDataSource4.Select(DataSourceSelectArguments.Empty);
                 //設定combobox的顯示值
                 if (odv1.Count > 0)
                 {                    
